@@ -6,20 +6,25 @@ using Xunit;
 
 namespace FilesOperation.Tests
 {
-    public class LogTests
+    public class LogTests : IDisposable
     {
         private const string Dashes = "----------------------------------";
 
         private const string Stamp = @"^\[\d{4}-\d\d-\d\d \d\d:\d\d:\d\d:\d{3}\]  ";
 
         /// <summary>
-        /// A new empty folder, ending with a separator as Log wants.
+        /// A new empty folder for each test, ending with a separator as Log wants.
         /// </summary>
-        private static string NewFolder()
+        private readonly string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+
+        public LogTests()
         {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(root);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
         }
 
         /// <summary>
@@ -55,7 +60,6 @@ namespace FilesOperation.Tests
         [Fact]
         public void WriteErrorLog_WritesInnermostCauseThenOuterException()
         {
-            string root = NewFolder();
             Exception caught = null;
             try
             {
@@ -89,7 +93,6 @@ namespace FilesOperation.Tests
         [Fact]
         public void WriteReadmeLog_WritesOneTimestampedLinePerItemIntoTheTypeFolder()
         {
-            string root = NewFolder();
             Log log = Log.GetIns(root);
 
             log.WriteReadmeLog(new ArrayList { "first", 2 }, Log.LogType.System);
@@ -102,8 +105,6 @@ namespace FilesOperation.Tests
         [Fact]
         public void WriteReadmeLog_WithName_WritesIntoTheNamedDailyFile()
         {
-            string root = NewFolder();
-
             Log.GetIns(root).WriteReadmeLog(new ArrayList { "named" }, Log.LogType.Error, "job");
 
             AssertEntry(LogFile(root, "Error", "job_"), "named");
@@ -113,7 +114,6 @@ namespace FilesOperation.Tests
         [Fact]
         public void Instances_WriteUnderTheBaseDirectoryOrTheGivenFolder()
         {
-            string root = NewFolder();
             string marker = Guid.NewGuid().ToString("N");
             string baseLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
             try
@@ -136,8 +136,6 @@ namespace FilesOperation.Tests
         [Fact]
         public void EntriesOfOneDay_AppendToOneFile()
         {
-            string root = NewFolder();
-
             Log.GetIns(root).WriteReadmeLog(new List<string> { "one" }, Log.LogType.System);
             Log.GetIns(root).WriteReadmeLog(new List<string> { "two" }, Log.LogType.System);
 
@@ -151,7 +149,6 @@ namespace FilesOperation.Tests
         [Fact]
         public void Failures_LoseTheEntryWithoutReachingTheCaller()
         {
-            string root = NewFolder();
             Log log = Log.GetIns(root);
 
             log.WriteReadmeLog((ArrayList)null, Log.LogType.System);
@@ -168,8 +165,6 @@ namespace FilesOperation.Tests
         [Fact]
         public void UnnamedLogType_PutsTheMonthFolderRightUnderLogPath()
         {
-            string root = NewFolder();
-
             Log.GetIns(root).WriteReadmeLog(new List<string> { "odd" }, (Log.LogType)5);
 
             AssertEntry(LogFile(root, null), "odd");
