@@ -40,8 +40,7 @@ namespace FilesOperation
         {
             // This returns a new instance on every call rather than reusing the shared default, so
             // callers that want one logger for a path must keep the returned object.
-            Log _instance = new Log(strLogPath);
-            return _instance;
+            return new Log(strLogPath);
         }
 
         /// <summary>
